@@ -1,0 +1,50 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Main menu controller. Its setup runs in Start instead of Awake.
+/// </summary>
+public class StatsMenu : Stats
+{
+    [Header("StatsMenu")]
+    public GameObject UI;
+    public GameObject reverb;
+
+    /// <summary>
+    /// Left empty so the base Awake does not run.
+    /// </summary>
+    protected override void Awake() { }
+    protected override void Start()
+    {
+        AwakeReqiered();
+
+        instance = this;
+        gameState = GameStates.Menu;
+        Cursor.visible = true;
+        Cursor.lockState = CursorLockMode.None;
+    }
+    protected override void Update()
+    {
+        base.Update();
+
+        // Toggles the reverb object on every frame.
+        reverb.SetActive(!reverb.activeInHierarchy);
+    }
+
+    public void Play()
+    {
+        // Being in the Cutscene state blocks repeated Play presses while scene 1 loads.
+        if (gameState != GameStates.Cutscene)
+        {
+            gameState = GameStates.Cutscene;
+            UI.SetActive(false);
+            de_soundUI.Invoke();
+            SceneLoader.instance.Load(1);
+        }
+    }
+    public void Exit()
+    {
+        de_soundUI.Invoke();
+        Application.Quit();
+    }
+}
