@@ -133,17 +133,21 @@ public class Bot : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs only while playing or after a win; the state lock counts down and a new random state is
+    /// Runs only while playing or after the finish; the state lock counts down and a new random state is
     /// chosen once it reaches zero or below.
     /// </summary>
     void Update()
     {
         switch (Stats.instance.gameState)
         {
-            case GameStates.Playing or GameStates.Win:
+            case GameStates.Playing or GameStates.Finish:
                 if (!IsNavMeshAvailable(transform.position, 1))
                     return;
                 stateTarget = BotState.na;
+
+                // The player within dangerRadius turns the creature to Danger.
+                if (state != BotState.Danger && Physics.CheckSphere(transform.position, dangerRadius, maskPlayer))
+                    ChangeState(BotState.Danger);
 
                 if (stateLockT <= 0)
                     ChangeState(RandomChangeState());
@@ -205,12 +209,12 @@ public class Bot : MonoBehaviour
 
         if (state == BotState.Idle)
         {
-            animator.SetBool("Walk", true);
+            animator.SetBool("Walk", false);
             animator.speed = 1;
         }
         else
         {
-            animator.SetBool("Walk", false);
+            animator.SetBool("Walk", true);
             animator.speed = 0.8f * nav.speed;
         }
     }
@@ -257,29 +261,41 @@ public class Bot : MonoBehaviour
     float offsetX, offsetZ;
     RaycastHit hit;
     /// <summary>
-    /// Returns Vector3.zero when no ground point is found; callers treat zero as no destination.
+    /// Tries five open cells near the creature, each offset by offsetX and offsetZ, and returns the
+    /// ground point under the first; Vector3.zero when none is found, which callers treat as no
+    /// destination.
     /// </summary>
     Vector3 destination()
     {
+        int width = StatsMain.instance.maze.GetLength(0), height = StatsMain.instance.maze.GetLength(1);
         for (int i = 0; i < 5; i++)
         {
             offsetX = 2 * global.R(-2, 3);
             offsetZ = 2 * global.R(-2, 3);
 
-            Vector3 node = transform.position - margin;
-            node.x += Mathf.Round(StatsMain.instance.maze.GetLength(0) / 2);
-            node.z += Mathf.Round(StatsMain.instance.maze.GetLength(1) / 2);
-            if (StatsMain.instance.maze[(int)(node.x), (int)(node.y)] == true)
+            // Cell x, y lies at world (2x - width, 100 + 2y - height), as StatsMain builds it.
+            Vector3 node = (transform.position - margin + new Vector3(width + offsetX, 0, height + offsetZ)) / 2;
+            int x = (int)Mathf.Round(node.x), y = (int)Mathf.Round(node.z);
+            if (0 <= x && x < width && 0 <= y && y < height && StatsMain.instance.maze[x, y])
             {
-                var pos = new Vector3(2 * node.x - StatsMain.instance.maze.GetLength(0), 100f + 2 * node.y - StatsMain.instance.maze.GetLength(1));
+                var pos = new Vector3(2 * x - width, 5f, 100f + 2 * y - height);
                 if (Physics.Raycast(pos, -Vector3.up, out hit, 10f, maskGround))
                     return hit.point;
             }
-            else
-                return Vector3.zero;
         }
 
         return Vector3.zero;
+    }
+
+    /// <summary>
+    /// Reaching the player kills it, unless godMod is on.
+    /// </summary>
+    private void OnTriggerEnter(Collider other)
+    {
+        if (other.tag == "Player" && !Player.instance.godMod)
+        {
+            Player.de_Death?.Invoke();
+        }
     }
 
     /// <summary>

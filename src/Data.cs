@@ -34,7 +34,7 @@ public class Data : MonoBehaviour
         global.GetSound("UI/Sounds/ButtonUI");
         global.GetSound("Entity/Sounds/Walk");
         global.GetSound("Entity/Sounds/Run");
-        global.GetSound("Entity/Sounds/EmmiterPickUp");
+        global.GetSound("Entity/Sounds/EmiterPickUp");
 
 
 

@@ -43,12 +43,9 @@ public class global : MonoBehaviour
         if (debugAI == true)
             Debug.LogWarning($"Warning (AI): " + name);
     }
-    /// <summary>
-    /// The Load messages are gated by debugAI, not debugLoad.
-    /// </summary>
     public static void WarningLoad(string name = "")
     {
-        if (debugAI == true)
+        if (debugLoad == true)
             Debug.LogWarning($"Warning (Load): " + name);
     }
 
@@ -79,7 +76,7 @@ public class global : MonoBehaviour
     }
     public static void ErrorLoad(string name = "")
     {
-        if (debugAI == true)
+        if (debugLoad == true)
             Debug.LogError($"Error (Load): " + name + " !");
     }
 
@@ -157,12 +154,14 @@ public class global : MonoBehaviour
 
     #region Calculations
     /// <summary>
-    /// Clamps only the lower end to 0; values above 1 pass through.
+    /// Clamps to 0..1.
     /// </summary>
     public static float Saturate(float value)
     {
         if (value < 0)
             return 0;
+        if (value > 1)
+            return 1;
         return value;
     }
     #endregion
@@ -272,7 +271,7 @@ public class global : MonoBehaviour
             return material;
         }
 
-        WarningSound(path);
+        WarningMaterial(path);
         return null;
     }
     public static Material GetMaterialRaw(string path)
@@ -280,7 +279,7 @@ public class global : MonoBehaviour
         var material = Resources.Load<Material>(path);
         if (material == null)
         {
-            WarningSound(path);
+            WarningMaterial(path);
             return null;
         }
         return material;
@@ -404,7 +403,7 @@ public class global : MonoBehaviour
         go.transform.position = transform.position;
         go.transform.rotation = transform.rotation;
         go.transform.localScale = .5f * transform.localScale;
-        Destroy(go.GetComponent<SphereCollider>(), 0f);
+        Destroy(go.GetComponent<BoxCollider>(), 0f);
     }
 
     /// <summary>

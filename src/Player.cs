@@ -80,7 +80,7 @@ public class Player : MonoBehaviour
     #region Sounds
 
     public WalkSound walkSound;
-    public Dictionary<WalkSound, AudioClipData> footStepsSounds;
+    public Dictionary<WalkSound, SoundInfo> footStepsSounds;
 
     #endregion
 
@@ -106,6 +106,8 @@ public class Player : MonoBehaviour
         instance = this;
 
         StatsMain.de_Pause += LidarDisable;
+        StatsMain.de_Pause += Pause;
+        StatsMain.de_Resume += Resume;
         de_Death += DeathAction;
         de_Death += LidarDisable;
         de_Finish += Finish;
@@ -116,6 +118,8 @@ public class Player : MonoBehaviour
         instance = null;
 
         StatsMain.de_Pause -= LidarDisable;
+        StatsMain.de_Pause -= Pause;
+        StatsMain.de_Resume -= Resume;
         de_Death -= DeathAction;
         de_Death -= LidarDisable;
         de_Finish -= Finish;
@@ -362,7 +366,7 @@ public class Player : MonoBehaviour
             var c = image.color;
             c.a = start / end;
             image.color = c;
-            AudioListener.volume = 1 - start / end;
+            AudioListener.volume = (1 - start / end) * Data.globalVolume;
             yield return null;
         }
 

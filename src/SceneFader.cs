@@ -32,7 +32,7 @@ public class SceneFader : MonoBehaviour
             start = System.Math.Clamp(start + Time.deltaTime, 0, end);
             color.a = 1 - start / end;
             fade.color = color;
-            AudioListener.volume = (1-start/end) * Data.globalVolume;
+            AudioListener.volume = start / end * Data.globalVolume;
             yield return null;
         }
 

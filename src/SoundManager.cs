@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class SoundManager : MonoBehaviour
 {
-    public static AudioClip errorSound;
+    public static AudioClip errorSound = @global.GetSoundRaw("error");
     /// <summary>
     /// Built in a static initializer, so it runs on first use of SoundManager.
     /// </summary>
@@ -15,7 +15,7 @@ public class SoundManager : MonoBehaviour
     /// <summary>
     /// Always restarts playback from the start of the clip.
     /// </summary>
-    public static void ChangeSound(AudioSource audioSource, AudioClipData data)
+    public static void ChangeSound(AudioSource audioSource, SoundInfo data)
     {
         audioSource.clip = data.clip;
         audioSource.volume = data.volume;

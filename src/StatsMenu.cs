@@ -22,6 +22,7 @@ public class StatsMenu : Stats
         gameState = GameStates.Menu;
         Cursor.visible = true;
         Cursor.lockState = CursorLockMode.None;
+        StartRequired();
     }
     protected override void Update()
     {
