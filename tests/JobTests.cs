@@ -110,9 +110,9 @@ public class JobTests
         PlayerPrefs.DeleteAll();
         Host.Start();
         SceneManager.LoadScene(1);
-        Run("25");
-        Assert.InRange(AudioListener.volume, 0.2f, 0.3f);
-        Run("30");
+        Run("10");
+        Assert.InRange(AudioListener.volume, 0.05f, 0.15f);
+        Run("45");
         Assert.Equal(0.5f, AudioListener.volume);
 
         var exits = Object.FindObjectsOfType<Finish>().Select(f => f.transform.position).ToList();
@@ -258,12 +258,15 @@ public class JobTests
         Assert.NotNull(hips.GetComponent<CapsuleCollider>());
         Assert.NotNull(hips.GetChild(0).GetComponent<CapsuleCollider>());
         bot.dangerRadius = 0;
-        for (int i = 0; i < 1000 && !(bot.state == BotState.Walk && bot.nav.hasPath); i++)
+        var targets = new HashSet<Vector3>();
+        for (int i = 0; i < 3000 && targets.Count < 3; i++)
+        {
             Run("1");
+            if (bot.state == BotState.Walk && bot.nav.hasPath && targets.Add(bot.nav.path.corners[1]))
+                Assert.InRange(Vector3.Distance(bot.nav.path.corners[1], bot.transform.position), 0, 6);
+        }
         Assert.Equal((BotState.Walk, 0.5f, true), (bot.state, bot.nav.speed, bot.animator.GetBool("Walk")));
-        var target = bot.nav.path.corners[1];
-        Assert.True(StatsMain.instance.maze[(int)(target.x + 41) / 2, (int)(target.z - 100 + 41) / 2]);
-        Assert.InRange(Vector3.Distance(target, bot.transform.position), 0, 6);
+        Assert.All(targets, t => Assert.True(StatsMain.instance.maze[(int)(t.x + 41) / 2, (int)(t.z - 100 + 41) / 2]));
 
         (bot.dangerRadius, Player.godMod) = (5, true);
         Player.transform.position = bot.transform.position + new Vector3(3, 0, 0);

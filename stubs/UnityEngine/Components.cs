@@ -58,7 +58,7 @@ namespace UnityEngine
         internal static float Length(byte[] wav) => BitConverter.ToInt32(wav, 40) / (float)BitConverter.ToInt32(wav, 28);
     }
 
-    public enum AudioRolloffMode { Logarithmic, Linear }
+    public enum AudioRolloffMode { Logarithmic }
 
     public static class AudioListener
     {
