@@ -231,7 +231,8 @@ public class Bot : MonoBehaviour
     }
     /// <summary>
     /// Lock time is path length divided by speed, e.g. a 3-unit path at 0.5 gives 6 seconds. A zero
-    /// destination leaves the old lock, so a new state is picked on the next frame.
+    /// destination leaves the old lock, so a new state is picked on the next frame. The path is
+    /// calculated and set at once, as SetDestination may leave it pending with no length yet.
     /// </summary>
     void ChangeDestinationWalk()
     {
@@ -240,8 +241,9 @@ public class Bot : MonoBehaviour
         Vector3 destination = this.destination();
         if (destination != Vector3.zero)
         {
-            nav.SetDestination(destination);
-            // Zero when the agent has no path yet, which also ends the lock at once.
+            NavMeshPath path = new NavMeshPath();
+            nav.CalculatePath(destination, path);
+            nav.SetPath(path);
             stateLockT = global.MavMeshPathLength(nav) / nav.speed;
         }
     }

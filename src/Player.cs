@@ -171,8 +171,8 @@ public class Player : MonoBehaviour
         HandleSounds();
         HandleAnimations();
 
-        // Flips reverb every frame, so it is active on alternate frames.
-        reverb.SetActive(!reverb.activeInHierarchy);
+        // Keeps the reverb object active.
+        reverb.SetActive(true);
 
         // LIDAR
         if (Inputs.Actions[InputsEnum.Act0.ToString()].pressed)

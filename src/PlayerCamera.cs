@@ -55,19 +55,20 @@ public class PlayerCamera : MonoBehaviour
     private void OnEnable()
     {
         Player.de_Death += DeathAction;
+        StatsMain.de_Pause += Pause;
+        StatsMain.de_Resume += Resume;
     }
 
     private void OnDisable()
     {
         Player.de_Death -= DeathAction;
+        StatsMain.de_Pause -= Pause;
+        StatsMain.de_Resume -= Resume;
     }
 
     private void Awake()
     {
         instance = this;
-        // Subscribed in Awake with no matching unsubscribe, unlike the death event.
-        StatsMain.de_Pause += Pause;
-        StatsMain.de_Resume += Resume;
     }
 
     private void Start()

@@ -208,8 +208,10 @@ public class StatsMain : Stats
 
         v_worldBlur.SetActive(true);
 
+        // The UI click ignores the listener pause below, so it is heard.
+        soundsUI.ignoreListenerPause = true;
         de_soundUI.Invoke();
-        // Pauses all AudioListener sources. The UI click is invoked first.
+        // Pauses all AudioListener sources.
         AudioListener.pause = true;
     }
     private void ResumeMain()

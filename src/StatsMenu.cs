@@ -28,8 +28,8 @@ public class StatsMenu : Stats
     {
         base.Update();
 
-        // Toggles the reverb object on every frame.
-        reverb.SetActive(!reverb.activeInHierarchy);
+        // Keeps the reverb object active.
+        reverb.SetActive(true);
     }
 
     public void Play()

@@ -40,6 +40,10 @@ public class JobTests
         Run("60");
         Assert.Equal((0.3f, 0.8f), (UISettingsController.instance.sensSl.value, UISettingsController.instance.volumeSl.value));
         Assert.Equal(0.8f, AudioListener.volume);
+        var reverb = ((StatsMenu)Stats.instance).reverb;
+        Assert.True(reverb.activeSelf);
+        Run("1");
+        Assert.True(reverb.activeSelf);
     }
 
     [Fact]
@@ -133,6 +137,9 @@ public class JobTests
         Assert.Equal((WalkSound.Walk, true), (Player.walkSound, Player.as_footsteps.isPlaying));
         Run("10");
         Assert.False(Player.as_footsteps.isPlaying);
+        Assert.True(Player.reverb.activeSelf);
+        Run("1");
+        Assert.True(Player.reverb.activeSelf);
         Assert.InRange(Vector3.Distance(Player.transform.Find("body").Find("head").position, PlayerCamera.instance.transform.position), 0, 0.05f);
 
         Input.held.Add(KeyCode.LeftShift);
@@ -263,7 +270,10 @@ public class JobTests
         {
             Run("1");
             if (bot.state == BotState.Walk && bot.nav.hasPath && targets.Add(bot.nav.path.corners[1]))
+            {
                 Assert.InRange(Vector3.Distance(bot.nav.path.corners[1], bot.transform.position), 0, 6);
+                Assert.Equal(global.MavMeshPathLength(bot.nav) / 0.5f - Time.deltaTime, bot.stateLockT, 3);
+            }
         }
         Assert.Equal((BotState.Walk, 0.5f, true), (bot.state, bot.nav.speed, bot.animator.GetBool("Walk")));
         Assert.All(targets, t => Assert.True(StatsMain.instance.maze[(int)(t.x + 41) / 2, (int)(t.z - 100 + 41) / 2]));
@@ -348,7 +358,9 @@ public class JobTests
         Assert.Equal((false, true, false, true), (global.B(0), global.B(100), global.Chance(0), global.Chance(100)));
         Assert.Equal((1f, 0f), (global.Saturate(2), global.Saturate(-1)));
 
-        Creature.nav.SetDestination(Creature.transform.position + new Vector3(3, 0, 4));
+        var path = new UnityEngine.AI.NavMeshPath();
+        Creature.nav.CalculatePath(Creature.transform.position + new Vector3(3, 0, 4), path);
+        Creature.nav.SetPath(path);
         Assert.Equal(5f, global.MavMeshPathLength(Creature.nav), 3);
         Assert.Equal((0f, -1f), (global.AngelUpNormalUnderGo(Player.transform.position), global.AngelUpNormalUnderGo(new Vector3(0, -50, 0))));
         Assert.True(global.RayScreen());

@@ -73,6 +73,7 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f, spatialBlend, minDistance = 1f, maxDistance = 500f;
         public AudioRolloffMode rolloffMode;
+        public bool ignoreListenerPause;
         bool paused;
         public bool isPlaying { get; private set; }
 

@@ -140,27 +140,39 @@ namespace UnityEngine.AI
         public Vector3[] corners = new Vector3[0];
     }
 
-    /// <summary>Takes a straight path to its destination and walks it at its speed while enabled.</summary>
+    /// <summary>
+    /// Takes a straight path to its destination and walks it at its speed while enabled; the path
+    /// that SetDestination asks for is pending until the agent's next update, as in Unity.
+    /// </summary>
     public class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f;
         public Vector3 velocity;
         public NavMeshPath path = new();
         public bool hasPath => path.corners.Length > 1;
+        Vector3? pending;
 
         public bool SetDestination(Vector3 target)
         {
-            path = new NavMeshPath { corners = new[] { transform.position, target } };
+            pending = target;
+            return true;
+        }
+        public bool CalculatePath(Vector3 target, NavMeshPath newPath)
+        {
+            newPath.corners = new[] { transform.position, target };
             return true;
         }
         public bool SetPath(NavMeshPath newPath)
         {
-            path = newPath;
+            (path, pending) = (newPath, null);
             return true;
         }
 
         void Update()
         {
+            if (pending != null)
+                CalculatePath(pending.Value, path = new NavMeshPath());
+            pending = null;
             if (!hasPath)
                 return;
             var to = path.corners[^1] - transform.position;
