@@ -154,8 +154,8 @@ public class Player : MonoBehaviour
 
         footStepsSounds = new()
         {
-            [WalkSound.Walk] = new(@global.GetSound("Entity/Sounds/Walk"), 0.7f),
-            [WalkSound.Run] = new(@global.GetSound("Entity/Sounds/Run"), 1f)
+            [WalkSound.Walk] = new(global.GetSound("Entity/Sounds/Walk"), 0.7f),
+            [WalkSound.Run] = new(global.GetSound("Entity/Sounds/Run"), 1f)
         };
     }
 
@@ -388,7 +388,7 @@ public class Player : MonoBehaviour
     {
         Debug.Log("Death");
         // Parented to the camera so the sound follows it as it falls.
-        SoundManager.PlaySound(@global.GetSound("Entity/Sounds/Death"), PlayerCamera.instance.transform.position, 1, 0.8f, PlayerCamera.instance.transform);
+        SoundManager.PlaySound(global.GetSound("Entity/Sounds/Death"), PlayerCamera.instance.transform.position, 1, 0.8f, PlayerCamera.instance.transform);
 
         // ожидание полсекунды
         float start = 0, end = 0.5f;

@@ -3,13 +3,13 @@ using UnityEngine;
 
 public class SoundManager : MonoBehaviour
 {
-    public static AudioClip errorSound = @global.GetSoundRaw("error");
+    public static AudioClip errorSound = global.GetSoundRaw("error");
     /// <summary>
     /// Built in a static initializer, so it runs on first use of SoundManager.
     /// </summary>
     public static Dictionary<string, SoundInfo> SoundsBuffer = new()
     {
-        ["error"] = new SoundInfo(@global.GetSoundRaw("error"),1f),
+        ["error"] = new SoundInfo(global.GetSoundRaw("error"),1f),
     };
 
     /// <summary>
@@ -26,7 +26,7 @@ public class SoundManager : MonoBehaviour
     {
         bool Error()
         {
-            @global.WarningSound("No sounds");
+            global.WarningSound("No sounds");
             return false;
         }
         if (clips == null)
@@ -45,7 +45,7 @@ public class SoundManager : MonoBehaviour
     {
         if (clip == null)
         {
-            @global.WarningSound($"at {pos}");
+            global.WarningSound($"at {pos}");
         }
         return PlaySoundTemp(clip, pos, volume, spatialBlend, parent);
     }

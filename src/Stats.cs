@@ -109,7 +109,7 @@ public class Stats : MonoBehaviour
 
     void UIsound()
     {
-        soundsUI.PlayOneShot(@global.GetSound("UI/Sounds/ButtonUI"));
+        soundsUI.PlayOneShot(global.GetSound("UI/Sounds/ButtonUI"));
     }
 
     public virtual void Exit()
