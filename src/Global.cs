@@ -26,27 +26,27 @@ public class global : MonoBehaviour
     public static void WarningImage(string name = "")
     {
         if (debugImages == true)
-            Debug.LogWarning($"Warning (Image): " + name);
+            Debug.LogWarning("Warning (Image): " + name);
     }
     public static void WarningSound(string name = "")
     {
         if (debugSounds == true)
-            Debug.LogWarning($"Warning (Sound): " + name);
+            Debug.LogWarning("Warning (Sound): " + name);
     }
     public static void WarningMaterial(string name = "")
     {
         if (debugMaterial == true)
-            Debug.LogWarning($"Warning (Material): " + name);
+            Debug.LogWarning("Warning (Material): " + name);
     }
     public static void WarningAI(string name = "")
     {
         if (debugAI == true)
-            Debug.LogWarning($"Warning (AI): " + name);
+            Debug.LogWarning("Warning (AI): " + name);
     }
     public static void WarningLoad(string name = "")
     {
         if (debugLoad == true)
-            Debug.LogWarning($"Warning (Load): " + name);
+            Debug.LogWarning("Warning (Load): " + name);
     }
 
     public static void ErrorPrefab(string name = "")
@@ -57,27 +57,27 @@ public class global : MonoBehaviour
     public static void ErrorImage(string name = "")
     {
         if (debugImages == true)
-            Debug.LogError($"Error (Image): " + name + " !");
+            Debug.LogError("Error (Image): " + name + " !");
     }
     public static void ErrorSound(string name = "")
     {
         if (debugSounds == true)
-            Debug.LogError($"Error (Sound): " + name + " !");
+            Debug.LogError("Error (Sound): " + name + " !");
     }
     public static void ErrorMaterial(string name = "")
     {
         if (debugMaterial == true)
-            Debug.LogError($"Error (Material): " + name + ") !");
+            Debug.LogError("Error (Material): " + name + ") !");
     }
     public static void ErrorAI(string name = "")
     {
         if (debugAI == true)
-            Debug.LogError($"Error (AI): " + name + " !");
+            Debug.LogError("Error (AI): " + name + " !");
     }
     public static void ErrorLoad(string name = "")
     {
         if (debugLoad == true)
-            Debug.LogError($"Error (Load): " + name + " !");
+            Debug.LogError("Error (Load): " + name + " !");
     }
 
     #region Random
