@@ -244,7 +244,7 @@ public class Bot : MonoBehaviour
             NavMeshPath path = new NavMeshPath();
             nav.CalculatePath(destination, path);
             nav.SetPath(path);
-            stateLockT = global.MavMeshPathLength(nav) / nav.speed;
+            stateLockT = global.NavMeshPathLength(nav) / nav.speed;
         }
     }
 

@@ -291,7 +291,7 @@ public class global : MonoBehaviour
     /// <summary>
     /// Sums the distances between corners; returns 0 without a path or with fewer than two corners.
     /// </summary>
-    public static float MavMeshPathLength(NavMeshAgent agent)
+    public static float NavMeshPathLength(NavMeshAgent agent)
     {
         if (!agent.hasPath || agent.path.corners.Length < 2)
             return 0f;
@@ -410,7 +410,7 @@ public class global : MonoBehaviour
     /// Casts from 1 unit above pos so the ground under pos is hit; returns -1 when nothing is
     /// within 500.
     /// </summary>
-    public static float AngelUpNormalUnderGo(Vector3 pos)
+    public static float AngleUpNormalUnderGo(Vector3 pos)
     {
         if (Physics.Raycast(pos + Vector3.up, -Vector3.up, out RaycastHit hit, 500))
         {

@@ -272,7 +272,7 @@ public class JobTests
             if (bot.state == BotState.Walk && bot.nav.hasPath && targets.Add(bot.nav.path.corners[1]))
             {
                 Assert.InRange(Vector3.Distance(bot.nav.path.corners[1], bot.transform.position), 0, 6);
-                Assert.Equal(global.MavMeshPathLength(bot.nav) / 0.5f - Time.deltaTime, bot.stateLockT, 3);
+                Assert.Equal(global.NavMeshPathLength(bot.nav) / 0.5f - Time.deltaTime, bot.stateLockT, 3);
             }
         }
         Assert.Equal((BotState.Walk, 0.5f, true), (bot.state, bot.nav.speed, bot.animator.GetBool("Walk")));
@@ -361,8 +361,8 @@ public class JobTests
         var path = new UnityEngine.AI.NavMeshPath();
         Creature.nav.CalculatePath(Creature.transform.position + new Vector3(3, 0, 4), path);
         Creature.nav.SetPath(path);
-        Assert.Equal(5f, global.MavMeshPathLength(Creature.nav), 3);
-        Assert.Equal((0f, -1f), (global.AngelUpNormalUnderGo(Player.transform.position), global.AngelUpNormalUnderGo(new Vector3(0, -50, 0))));
+        Assert.Equal(5f, global.NavMeshPathLength(Creature.nav), 3);
+        Assert.Equal((0f, -1f), (global.AngleUpNormalUnderGo(Player.transform.position), global.AngleUpNormalUnderGo(new Vector3(0, -50, 0))));
         Assert.True(global.RayScreen());
         global.LookAway(Creature.transform, Creature.transform.position - Vector3.forward);
         Assert.Equal(Vector3.forward, Creature.transform.forward);
