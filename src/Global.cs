@@ -140,13 +140,11 @@ public class global : MonoBehaviour
     /// </summary>
     public static float R100()
     {
-        int num = 100;
-        return random.Next(1, num) - random.Next(101) / (101f);
+        return random.Next(1, 100) - random.Next(101) / 101f;
     }
     public static float R100p()
     {
-        int num = 100;
-        return 1f * random.Next(-100 * num, 100 * num + 1) / (num + 1) / 100f;
+        return random.Next(-10000, 10001) / 101f / 100f;
     }
 
     private static System.Random random = new();

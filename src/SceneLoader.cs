@@ -79,8 +79,6 @@ public class SceneLoader : MonoBehaviour
         }
 
         // CHANGE SCENE
-        int now = SceneManager.GetActiveScene().buildIndex;
-
         // Disabled during loading so the persistent EventSystem does not clash with one in the new
         // scene.
         eventSystem.gameObject.SetActive(false);
@@ -92,7 +90,6 @@ public class SceneLoader : MonoBehaviour
         {
             // Async progress stops at 0.9 until activation, so dividing by 0.9 maps it to 0..1.
             progress = Mathf.Clamp01(loadOperation.progress / 0.9f);
-            var _progress = loadOperation.progress;
 
             yield return null;
         }
@@ -102,7 +99,6 @@ public class SceneLoader : MonoBehaviour
         Debug.Log(string.Format("Loaded {0}: {1}", Time.time, loadOperation.progress));
 
 
-        GameObject _sceneFader = GameObject.Find("");
         // The state is set on the Stats instance of the newly loaded scene.
         Stats.instance.gameState = GameStates.Playing;
     }

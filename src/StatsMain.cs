@@ -70,8 +70,7 @@ public class StatsMain : Stats
 
         maze = new MazeGenerator().GenerateMaze(41, 41);
 
-        bool[,] maze2 = new bool[0, 0];
-        maze2 = new MazeGenerator().GenerateMaze(41, 41);
+        bool[,] maze2 = new MazeGenerator().GenerateMaze(41, 41);
 
         // Blends in a second maze: each cell open in maze2 is opened in maze with mazeBlend
         // percent chance, which adds loops. Open cells are never closed.
