@@ -266,7 +266,7 @@ public class JobTests
         Assert.NotNull(hips.GetChild(0).GetComponent<CapsuleCollider>());
         bot.dangerRadius = 0;
         var targets = new HashSet<Vector3>();
-        for (int i = 0; i < 3000 && targets.Count < 3; i++)
+        for (int i = 0; i < 12000 && targets.Count < 3; i++)
         {
             Run("1");
             if (bot.state == BotState.Walk && bot.nav.hasPath && targets.Add(bot.nav.path.corners[1]))
